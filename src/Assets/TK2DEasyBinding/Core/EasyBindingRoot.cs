@@ -1,0 +1,16 @@
+using Assets.TK2DEasyBinding.Bindings;
+using Assets.TK2DEasyBinding.Interfaces;
+
+using Game.Screens.Battle;
+
+using UnityEngine;
+
+namespace Assets.TK2DEasyBinding.Core
+{
+    /// <summary>
+    /// Empty marker component for the root of a binding setup.
+    /// </summary>
+    public class EasyBindingRoot : MonoBehaviour
+    {
+    }
+}
