@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Assets.TK2DEasyBinding.Core;
-using Assets.TK2DEasyBinding.Interfaces;
 using UnityEngine;
 
 namespace Assets.TK2DEasyBinding.Bindings

@@ -9,6 +9,6 @@ namespace Assets.TK2DEasyBinding.Bindings
     {
         public object Item { get; set; }
         public AllBindings Bindings { get; set; }
-        public tk2dUILayout GameObject { get; set; }
+        public UnityEngine.GameObject GameObject { get; set; }
     }
 }

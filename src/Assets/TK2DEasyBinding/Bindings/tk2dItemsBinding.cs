@@ -282,7 +282,7 @@ namespace Assets.TK2DEasyBinding.Bindings
             {
                 Bindings = bindings,
                 Item = item,
-                GameObject = layout
+                GameObject = layout.gameObject
             };
             
             // The binding is inserted before later children are renamed; the loop below relies on

@@ -1,7 +1,5 @@
 using Assets.TK2DEasyBinding.Bindings;
-using Assets.TK2DEasyBinding.Interfaces;
 
-using Game.Screens.Battle;
 
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq.Expressions;
 using Assets.MeldeFen.Common.Utils;
 using Assets.Scripts.Ads;
-using Assets.Scripts.Analytics.MoreLocalNotifications;
 using Assets.Scripts.Controllers;
 using Assets.Scripts.Domain;
 using Assets.Scripts.View.Handler;

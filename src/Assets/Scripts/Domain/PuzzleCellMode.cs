@@ -1,0 +1,11 @@
+namespace Assets.Scripts.Domain
+{
+    public enum PuzzleCellMode
+    {
+        None,
+        Colored,
+        ColoredNumber,
+        ColoredShape,
+        ColoredSolved
+    }
+}

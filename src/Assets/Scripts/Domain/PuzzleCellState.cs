@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Domain
+{
+    public enum PuzzleCellState
+    {
+        Normal = 0,
+        QuestionMark
+    }
+}
