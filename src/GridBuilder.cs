@@ -48,7 +48,7 @@ public class GridBuilder
     #endregion
 
     #region rect grid
-    public static Assets.Scripts.Grid.IGridSetup CreateRectGrid(GameObject root, int width, int height, float scale, bool reflectByX = false, Action<int, PuzzleCell> cellAction = null, float cellScale = -1f)
+    public static Assets.Scripts.Grid.IGridSetup CreateRectGrid(GameObject root, int width, int height, float scale = 1f, bool reflectByX = false, Action<int, PuzzleCell> cellAction = null, float cellScale = -1f)
     {
         // The passed scale is ignored. Grids up to 5 wide use 1, wider ones shrink, for example
         // width 8 gives 0.625.

@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.MeldeFen.Common.Platform;
 using Assets.MeldeFen.Common.Utils;
+using Assets.Scripts.Ads;
+using Assets.Scripts.View;
 using Gamelogic;
 using Prime31;
 
@@ -18,6 +20,18 @@ namespace Assets.Scripts.Controllers.Platform
 
         public static void OnPurchaseComplete(GooglePurchase purchase)
         {
+            var lot = S.lots.FirstOrDefault(shopLot => shopLot.sku.Equals(purchase.productId));
+            if (lot == null) return;
+            var save = Main.Instance.save;
+            save.hints += lot.hints;
+            if (lot.removesAds)
+            {
+                save.isAdsOff = true;
+                AdMob.DisableAds();
+            }
+            save.Commit();
+            Views.shopViewHandler.UpdateHints();
+            Views.boardViewHandler.UpdateHints();
         }
 
         public override void purchaseProduct(string productId)
