@@ -11,7 +11,7 @@ namespace Assets.Scripts.Controllers.Platform
     /// </summary>
     public class MyGoogleIABEventListener : MonoBehaviour
     {
-        private void OnEnable()
+        private void Awake()
         {
             GoogleIABManager.billingSupportedEvent += billingSupportedEvent;
             GoogleIABManager.billingNotSupportedEvent += billingNotSupportedEvent;
@@ -20,21 +20,13 @@ namespace Assets.Scripts.Controllers.Platform
             GoogleIABManager.purchaseFailedEvent += purchaseFailedEvent;
         }
 
-        private void OnDisable()
+        private void OnDestroy()
         {
             GoogleIABManager.billingSupportedEvent -= billingSupportedEvent;
             GoogleIABManager.billingNotSupportedEvent -= billingNotSupportedEvent;
             GoogleIABManager.queryInventorySucceededEvent -= queryInventorySucceededEvent;
             GoogleIABManager.purchaseSucceededEvent -= purchaseSucceededEvent;
             GoogleIABManager.purchaseFailedEvent -= purchaseFailedEvent;
-        }
-
-        /// <summary>
-        /// Removing a handler that is not subscribed does nothing, so this is safe after OnDisable.
-        /// </summary>
-        private void OnDestroy()
-        {
-            OnDisable();
         }
 
         private void billingSupportedEvent()
