@@ -105,7 +105,7 @@ namespace Host
         /// </summary>
         static tk2dBinding Bind(GameObject item, string field)
         {
-            if (field.StartsWith("Is") || field.StartsWith("Has") || field.StartsWith("Can"))
+            if (System.Text.RegularExpressions.Regex.IsMatch(field, "^(Is|Has|Can)[A-Z]"))
                 return item.AddComponent<tk2dVisibilityBinding>();
             if (field == "Text" || field.EndsWith("Text") || field.EndsWith("Price") || field.EndsWith("Number"))
             {

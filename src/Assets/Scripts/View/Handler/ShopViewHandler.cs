@@ -55,16 +55,7 @@ namespace Assets.Scripts.View.Handler
         {
             if (lot.isFree) return save.HasFree ? "FREE" : "LATER";
             if (lot.isRequiresVideo) return "VIDEO";
-            string price;
-            try
-            {
-                price = Platf.Inst.GetPriceByProductId(lot.sku);
-            }
-            catch (InvalidOperationException)
-            {
-                // The store's SKU details came without this product.
-                price = null;
-            }
+            string price = Platf.Inst.GetPriceByProductId(lot.sku);
             return string.IsNullOrEmpty(price) ? lot.priceText : price;
         }
 
