@@ -84,7 +84,7 @@ public class PuzzleCell : TileCell, IGLScriptableObject
 	}
 	
     public bool HasNumber { get { return Number > 0; } }
-    public bool HasShape { get { return Shape != null; } }
+    public bool HasShape { get { return !string.IsNullOrEmpty(Shape); } }
 
     public int FrameIndex { get { return frameIndex; } set { frameIndex = value; __UpdatePresentation(true); } }
 

@@ -11,7 +11,7 @@ namespace Tests
     /// <summary>EasyBinding item lists (job 20) and its rules.</summary>
     public class BindingTests
     {
-        static class Lists { public static object Ui, Tk, Flag; }
+        static class Lists { public static object Ui, Tk, Title; public static bool Flag; }
 
         public class Entry { public string Name; }
 
@@ -21,7 +21,8 @@ namespace Tests
         tk2dItemsBinding tk;
         GameObject flag;
 
-        /// <summary>A Unity UI list (200 high items), a tk2d list (100 wide + 10), an inverted flag.</summary>
+        /// <summary>A Unity UI list (200 high items), a tk2d list (100 wide + 10) that scrolls, an inverted flag,
+        /// a title fitted to the width of 5 characters.</summary>
         public BindingTests()
         {
             Engine.StartScene("Bindings", isEditor: false);
@@ -40,6 +41,10 @@ namespace Tests
             tk.PrefabItem = Engine.Prefab(tkItem);
             tk.IsHorizontal = true;
             tk.Interval = 10f;
+            tk.ScrollableArea = Child(root, "Area").AddComponent<tk2dUIScrollableArea>();
+            var title = Child(root, "Title");
+            title.AddComponent<tk2dTextMesh>();
+            Bind<tk2dTextFixedWidthBinding>(title, "Lists.Title").fixedWidthText = "12345";
             Bind<tk2dVisibilityBinding>(flag = Child(root, "Flag"), "Lists.Flag").Inverted = true;
             root.AddComponent<EasyBinding>();
         }
@@ -83,6 +88,7 @@ namespace Tests
             binding.UpdateItem(() => Lists.Tk, B);
             binding.RemoveItem(() => Lists.Tk, A);
             Assert.Equal("B@0,0 c@110,0", Items(tk));
+            Assert.Equal(220f, tk.ScrollableArea.ContentLength);
             binding.Clear(() => Lists.Tk);
             Assert.Equal(0, tk.transform.childCount);
         }
@@ -102,6 +108,17 @@ namespace Tests
             EasyBinding.Instance.SetVisible(() => Lists.Flag, false);
             Assert.True(flag.activeSelf);
             Assert.False(EasyBinding.Instance.Value<bool>(() => Lists.Flag));
+        }
+
+        [Fact]
+        public void FixedWidthTextShrinksFromTheScaleItStartedWith()
+        {
+            var mesh = GameObject.Find("Title").GetComponent<tk2dTextMesh>();
+            EasyBinding.Instance.SetText(() => Lists.Title, "1234567890");
+            EasyBinding.Instance.SetText(() => Lists.Title, "1234567890");
+            Assert.Equal(0.5f, mesh.scale.x);
+            EasyBinding.Instance.SetText(() => Lists.Title, "123");
+            Assert.Equal(1f, mesh.scale.x);
         }
 
         [Fact]

@@ -25,6 +25,7 @@ namespace Tests
         [InlineData("CornerFree", "R 1,1 2,1 3,1", false)]
         [InlineData("FullRect", "R 1,1 2,1 3,1 1,2 2,2 3,2", true)]
         [InlineData("FullRect", "R 1,1 2,1 3,1 1,2", false)] // an L: no cell off the clue's row and column
+        [InlineData("FullRect", "R 1,1 2,1 3,1 1,2 2,2 2,3", false)] // row times column is 6, but 3,2 is missing, 2,3 outside
         [InlineData("ThreeFree", "R 3,1 3,2 3,3 2,2", true)]
         [InlineData("ThreeFree", "R 3,1 3,2 3,3 2,3", false)]
         [InlineData("Line", "R 2,1 2,2 2,3", true)]
@@ -37,6 +38,7 @@ namespace Tests
         [InlineData("Arc", "R 1,2 1,1 2,1 2,2", false)]
         [InlineData("Cross", "R 1,2 2,2 3,2 2,1 2,3", true)]
         [InlineData("Cross", "R 1,2 2,2 3,2 2,1 3,3", false)] // the two arms on different columns
+        [InlineData("Cross", "R 1,2 2,2 3,2 3,1 3,3", false)] // a T: the bar crosses the arm's last cell
         [InlineData("H", "R 4,1 4,2 4,3 3,2 2,2 2,1 2,3", true)]
         [InlineData("H", "R 3,1 3,2 3,3 2,1 2,2 2,3", false)]
         [InlineData("4U", "R 4,1 4,2 4,3 3,2 2,2 2,1", true)]
@@ -59,6 +61,9 @@ namespace Tests
                 grid[points[0]].Shape = shape;
                 grid[points[0]].Side = region[0] == 'R' ? SideEnumType.Right : SideEnumType.Down;
                 Assert.Equal(passes, ShapeChecker.Instance.CheckShape(points[0]));
+                // Checkers holds the same checks for these two shapes.
+                if (shape == "Cross" || shape == "FullRect")
+                    Assert.Equal(passes, Checkers.CheckersSet[shape][grid[points[0]].Side](points));
 
                 // Whatever DefineShapes tags the region with must pass CheckShape.
                 grid[points[0]].Shape = null;

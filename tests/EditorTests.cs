@@ -52,6 +52,8 @@ namespace Tests
                 Assert.Contains("White:Line/Down^", game.Do("call Main.SetColor 0", "show"));
                 // White, Red, Green, Gray are used: C takes the next.
                 Assert.Contains("Yellow:Line/Down^", game.Do("key C", "show"));
+                TestGame.Main.SetShape(""); // an empty shape is no shape
+                Assert.Equal(PuzzleCellMode.Colored, At(0, 1).Mode);
                 Assert.Contains("Yellow^", game.Do("key Delete", "show"));
                 TestGame.Main.selectedState = (int)PuzzleCellState.QuestionMark;
                 Assert.Contains("Yellow?^", game.Do("wait 0.1", "show"));

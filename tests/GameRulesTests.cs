@@ -27,6 +27,7 @@ namespace Tests
         [Theory]
         [InlineData(1, "2=Green", "views: BoardView\n")] // wrong count: Gray 2, Green 3
         [InlineData(1, "2=Green 5=Gray", "views: BoardView\n")] // broken run: Green at (2,0) and (2,2)
+        [InlineData(1, "0=Red 4=Gray", "views: BoardView\n")] // right counts and unbroken runs, but Red and Gray are Ls
         [InlineData(1, "0=White", "views: BoardView\n")] // a white cell left
         [InlineData(2, "7=White", " Yellow2\n")] // one colour left, the hidden cell's own: revealed
         [InlineData(2, "7=White 8=White", " Yellow?\n")] // two colours left: still hidden

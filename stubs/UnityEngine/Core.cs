@@ -482,8 +482,7 @@ namespace UnityEngine
             if (obj is GameObject g)
             {
                 if (g.gone && !immediate) return;
-                Detach(g);
-                g.transform.parentT = null;
+                // As in Unity, Destroy leaves it in its parent until the end of the frame.
                 g.gone = true;
                 SweepCoroutines();
             }
@@ -508,6 +507,8 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject g)
             {
+                Detach(g);
+                g.transform.parentT = null;
                 foreach (var o in Tree(g, true).ToArray())
                 {
                     foreach (var c in o.components.ToArray()) Kill(c);

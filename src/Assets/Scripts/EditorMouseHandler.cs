@@ -10,15 +10,16 @@ namespace Assets.Scripts
         #region Methods
 
         /// <summary>
-        /// Highlights are cleared before the clicked cell is toggled, so the editor setters act on
-        /// this cell. Main calls this only for positions inside the grid.
+        /// Highlights are cleared before the clicked cell is toggled from its own earlier state, so
+        /// the editor setters act on this cell. Main calls this only for positions inside the grid.
         /// </summary>
         public void OnMouseDown(Vector3 worldPosition)
         {
-            gridSetup.HiglightOff();
             PuzzleCell clickedCell = gridSetup.GetCell(worldPosition);
+            bool highlightOn = clickedCell.HighlightOn;
+            gridSetup.HiglightOff();
 
-            clickedCell.HighlightOn = !clickedCell.HighlightOn;
+            clickedCell.HighlightOn = !highlightOn;
             if (clickedCell.HighlightOn)
             {
                 Singleton<Main>.Instance.selectedState = (int)clickedCell.State;

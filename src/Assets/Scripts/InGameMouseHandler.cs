@@ -271,8 +271,8 @@ namespace Assets.Scripts
 
         /// <summary>
         /// A number clue is correct when its color covers exactly Number cells and the covered rows
-        /// and columns each form an unbroken run. Note that a run check on each axis alone does not
-        /// rule out gaps inside the box.
+        /// and columns each form an unbroken run. A run check on each axis alone does not rule out
+        /// gaps inside the box, so the cells must also fill it.
         /// </summary>
         private bool CheckNumber(RectPoint rectPoint)
         {
@@ -287,7 +287,7 @@ namespace Assets.Scripts
             // valid. {2,4} gives 3, which does not equal 2.
             var hasValidX = (uniqueX.Last() - uniqueX.First() + 1) == uniqueX.Count;
             var hasValidY = (uniqueY.Last() - uniqueY.First() + 1) == uniqueY.Count;
-            return numberIsValid && hasValidX && hasValidY;
+            return numberIsValid && hasValidX && hasValidY && cells.Count == uniqueX.Count * uniqueY.Count;
         }
 
         private void onWin()

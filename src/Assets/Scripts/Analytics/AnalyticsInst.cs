@@ -39,9 +39,9 @@ namespace Assets.Scripts.Analytics
 
         /// <summary>
         /// Flushes queued hits before stopping the session, so events logged just before shutdown
-        /// are not dropped.
+        /// are not dropped. Unity calls it when the app quits, too.
         /// </summary>
-        void Stop()
+        void OnDestroy()
         {
             if (googleAnalytics == null)
             {

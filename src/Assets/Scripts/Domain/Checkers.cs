@@ -348,9 +348,11 @@ namespace Assets.Scripts.Domain {
             if (list.Any(point => point.X < corner.X || point.Y < corner.Y)) return false;
 
             // This one counts along increasing Y from the corner, and the next one counts along
-            // increasing X. Both counts include the corner itself, unlike CalcSize.
+            // increasing X. Both counts include the corner itself, unlike CalcSize. With every cell
+            // inside the rectangle they span, the product equals the count only when it is full.
             var sizeX = getOneColorSizeX(corner.X, corner.Y, cell.PuzzleCellColor);
             var sizeY = getOneColorSizeY(corner.X, corner.Y, cell.PuzzleCellColor);
+            if (list.Any(point => point.X >= corner.X + sizeY || point.Y >= corner.Y + sizeX)) return false;
 
             var ret = list.Count.Equals(sizeX * sizeY);
             return ret;
@@ -457,6 +459,8 @@ namespace Assets.Scripts.Domain {
             if (minPointUp == start) { return false; }
             if (minPointDown == start) { return false; }
             if (minPointUp != minPointDown) { return false; }
+            // A crossing at the arm's last cell makes a T, not a cross.
+            if (minPointUp == start + right * horizontalSize) { return false; }
 
             // Both vertical counts leave out the crossing cell, which is already counted in
             // horizontalSize. That is why only one 1 is added for the start.

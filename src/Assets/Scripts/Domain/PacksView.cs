@@ -28,7 +28,7 @@ namespace Assets.Scripts.Domain
         
         public static ViewItem OpenShopView = new ViewItem
         {
-        	action = () => ShopView.IsVisible.View.Hide()
+        	action = () => ShopView.IsVisible.View.Show()
         };
 
         /// <summary>

@@ -615,10 +615,12 @@ namespace Assets.Scripts.Domain
                 if (cells.Any(point => point.X < corner.X || point.Y < corner.Y)) return false;
 
                 // Despite the names, getOneColorSizeX walks along Y and getOneColorSizeY along X.
-                // Their product only equals the cell count when the region fills the rectangle,
-                // e.g. a 3x2 block gives 3*2=6 cells.
+                // With every cell inside the rectangle they span, their product only equals the
+                // cell count when the region fills it, e.g. a 3x2 block gives 3*2=6 cells.
                 int sizeX = getOneColorSizeX(corner.X, corner.Y, cell.PuzzleCellColor);
                 int sizeY = getOneColorSizeY(corner.X, corner.Y, cell.PuzzleCellColor);
+
+                if (cells.Any(point => point.X >= corner.X + sizeY || point.Y >= corner.Y + sizeX)) return false;
 
                 return cells.Count.Equals(sizeX*sizeY);
             }
@@ -771,6 +773,8 @@ namespace Assets.Scripts.Domain
             if (left == start) return false;
             if (right == start) return false;
             if (left != right) return false;
+            // A crossing at the bar's last cell makes a T, not a cross.
+            if (left == end - shift1) return false;
 
             var size2 = CalcSize(left, shift2, color);
 

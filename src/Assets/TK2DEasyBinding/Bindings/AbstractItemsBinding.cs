@@ -28,6 +28,8 @@ namespace Assets.TK2DEasyBinding.Bindings
 
         protected abstract void IncScrollableAreaLength();
 
+        protected abstract void DecScrollableAreaLength();
+
         protected abstract void ResetScrollableArea();
 
         protected abstract float ItemWidth { get; }
@@ -210,6 +212,7 @@ namespace Assets.TK2DEasyBinding.Bindings
         public void RemoveItemBindingByItem(object item)
         {
             int index = IndexOfItem(item);
+            DecScrollableAreaLength();
             // Assumes the item is present; a missing item gives index -1 and RemoveAt throws.
             itemBindings.RemoveAt(index);
             RemoveAt(index);
@@ -238,7 +241,7 @@ namespace Assets.TK2DEasyBinding.Bindings
 
         public Vector3 GetItemGlobalPosition(object item)
         {
-            return transform.localPosition + GetItemLocalPosition(item);
+            return transform.position + GetItemLocalPosition(item);
         }
 
         public GameObject GetItemObject(object item)
@@ -386,6 +389,8 @@ namespace Assets.TK2DEasyBinding.Bindings
             }
             else
             {
+                // A destroyed child keeps its place and name until the frame ends.
+                t.parent = null;
                 Destroy(t.gameObject);
             }
         }

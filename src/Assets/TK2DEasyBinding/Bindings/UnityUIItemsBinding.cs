@@ -37,6 +37,16 @@ namespace Assets.TK2DEasyBinding.Bindings
             }
         }
 
+        protected override void DecScrollableAreaLength()
+        {
+            if (ScrollableArea != null)
+            {
+                var size = ScrollableArea.sizeDelta;
+                size.y -= Side;
+                ScrollableArea.sizeDelta = size;
+            }
+        }
+
         protected override void ResetScrollableArea()
         {
             if (ScrollableArea != null)

@@ -202,6 +202,7 @@ namespace Assets.TK2DEasyBinding.Bindings
         public void RemoveItemBindingByItem(object item)
         {
             var index = IndexOfItem(item);
+            if (ScrollableArea != null) ScrollableArea.ContentLength -= Side;
             // Throws if the item is not bound, since IndexOfItem then returns -1.
             itemBindings.RemoveAt(index);
             // The binding list and child names must be shifted together; RemoveAt renames the
@@ -235,7 +236,7 @@ namespace Assets.TK2DEasyBinding.Bindings
 
         public Vector3 GetItemGlobalPosition(object item)
         {
-            return transform.localPosition + GetItemLocalPosition(item);
+            return transform.position + GetItemLocalPosition(item);
         }
 
         public GameObject GetItemObject(object item)
@@ -396,6 +397,8 @@ namespace Assets.TK2DEasyBinding.Bindings
             }
             else
             {
+                // A destroyed child keeps its place and name until the frame ends.
+                t.parent = null;
                 Destroy(t.gameObject);
             }
         }

@@ -8,10 +8,19 @@ namespace Assets.TK2DEasyBinding.Bindings
     {
 
         public string fixedWidthText;
+        private UnityEngine.Vector3 initialScale;
+
+        public override void Init()
+        {
+            base.Init();
+            initialScale = textMesh.scale;
+        }
 
         public override void Set(object value)
         {
             base.Set(value);
+            // Each text is fitted from the scale the mesh started with.
+            textMesh.scale = initialScale;
 
             float fixedWidth = textMesh.GetEstimatedMeshBoundsForString(fixedWidthText).size.x;
             float currentWidth = textMesh.GetEstimatedMeshBoundsForString(textMesh.text).size.x;

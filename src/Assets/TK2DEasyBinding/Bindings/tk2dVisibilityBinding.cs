@@ -23,7 +23,7 @@ namespace Assets.TK2DEasyBinding.Bindings
 
         public override void Init()
         {
-
+            currentValue = gameObject.activeSelf;
         }
 
         public override object Value()

@@ -67,11 +67,12 @@ namespace Assets.TK2DEasyBinding.Core
 
         /// <summary>
         /// The key is the member expression's text, so naming one member by different routes gives
-        /// different keys. Non-member bodies give null, and a null key makes ContainsKey throw.
+        /// different keys. A value-type member read as object is unwrapped from its Convert node;
+        /// other non-member bodies give null, and a null key makes ContainsKey throw.
         /// </summary>
         private string GetPath<T>(Expression<Func<T>> propertyExpression)
         {
-            var body = (propertyExpression.Body as MemberExpression);
+            var body = (propertyExpression.Body as MemberExpression) ?? ((propertyExpression.Body as UnaryExpression)?.Operand as MemberExpression);
             if (body == null) return null;
             if (body.Member.ReflectedType == null) return null;
             return body.ToString();
