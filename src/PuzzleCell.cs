@@ -14,7 +14,7 @@ using IGLScriptableObject = Gamelogic.Grids.IGLScriptableObject;
 public class PuzzleCell : TileCell, IGLScriptableObject
 {
     [SerializeField]
-    Assets.Scripts.Domain.PuzzleCellColor color;
+    PuzzleCellColor color;
 
     [SerializeField, Tooltip("The possible frames that this sprite supports.")]
     private Sprite[] sprites = new Sprite[0];
@@ -67,7 +67,7 @@ public class PuzzleCell : TileCell, IGLScriptableObject
     public override Color Color { get; set; }
 
     public bool HighlightOn { get { return highlightOn; } set { highlightOn = value; __UpdatePresentation(true); } }
-    public Assets.Scripts.Domain.PuzzleCellColor PuzzleCellColor { get { return color; } set { color = value; UpdateColor(); } }
+    public PuzzleCellColor PuzzleCellColor { get { return color; } set { color = value; UpdateColor(); } }
     
     public int Number { get { return number; } set { number = value; UpdateNumber(); } }
 	

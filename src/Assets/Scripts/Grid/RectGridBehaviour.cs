@@ -21,13 +21,13 @@ namespace Assets.Scripts.Grid
 		public int FormSide { get { return 1; } }
 		
         /// <summary>
-        /// Explicitly exposes the base grid to satisfy IGridSetup.
+        /// The same grid as the base class exposes.
         /// </summary>
-        public Gamelogic.Grids.IGrid<global::PuzzleCell, Gamelogic.Grids.RectPoint> Grid { get { return grid; } }
+        public IGrid<PuzzleCell, RectPoint> Grid { get { return grid; } }
 
-		public System.Type ShapeEnumType { get; private set; }
+		public Type ShapeEnumType { get; private set; }
 
-		public System.Type SideEnumType { get; private set; }
+		public Type SideEnumType { get; private set; }
 		
         public void ForEachCellXY(Action<PuzzleCell, int, int> action)
         {

@@ -16,13 +16,13 @@ namespace Assets.Scripts.View
         /// </summary>
         public static readonly HashSet<MyViewHandler> set = new HashSet<MyViewHandler>();
 
-        public static Assets.Scripts.View.Handler.RateUsViewHandler rateUsViewHandler = new Assets.Scripts.View.Handler.RateUsViewHandler();
-        public static Assets.Scripts.View.Handler.PauseViewHandler pauseViewHandler = new Assets.Scripts.View.Handler.PauseViewHandler();
-        public static Assets.Scripts.View.Handler.ShopViewHandler shopViewHandler = new Assets.Scripts.View.Handler.ShopViewHandler();
+        public static RateUsViewHandler rateUsViewHandler = new RateUsViewHandler();
+        public static PauseViewHandler pauseViewHandler = new PauseViewHandler();
+        public static ShopViewHandler shopViewHandler = new ShopViewHandler();
         public static TitleViewHandler titleViewHandler = new TitleViewHandler();
-        public static Assets.Scripts.View.Handler.LevelsViewHandler levelsViewHandler = new Assets.Scripts.View.Handler.LevelsViewHandler();
-        public static Assets.Scripts.View.Handler.BoardViewHandler boardViewHandler = new Assets.Scripts.View.Handler.BoardViewHandler();
-        public static Assets.Scripts.View.Handler.WinViewHandler winViewHandler = new Assets.Scripts.View.Handler.WinViewHandler();
+        public static LevelsViewHandler levelsViewHandler = new LevelsViewHandler();
+        public static BoardViewHandler boardViewHandler = new BoardViewHandler();
+        public static WinViewHandler winViewHandler = new WinViewHandler();
         
         static Save save { get { return Main.Instance.save; } }
 
