@@ -28,8 +28,7 @@ namespace Assets.Scripts.Ads
                 return;
             }
 
-            string adUnitId;
-            adUnitId = "ca-app-pub-0000000000000000/0000000000";
+            string adUnitId = "ca-app-pub-0000000000000000/0000000000";
             // Only one banner is ever created; later calls return here even if its first load
             // failed.
             if (bannerView != null)
@@ -69,8 +68,7 @@ namespace Assets.Scripts.Ads
             {
                 return;
             }
-            string adUnitId;
-            adUnitId = "ca-app-pub-0000000000000000/1111111111";
+            string adUnitId = "ca-app-pub-0000000000000000/1111111111";
 
             if (interstitial != null && interstitial.IsLoaded())
             {

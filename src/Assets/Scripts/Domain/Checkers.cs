@@ -340,22 +340,18 @@ namespace Assets.Scripts.Domain {
             if (area.All(point => !(point.Y == start.Y))) return false;
             if (!area.Any(point => point.Y != start.Y && !(point.X == start.X))) return false;
 
-            var list = all;
-            var corner = start;
-
-            // Any cell of this colour lying left of or above the corner means the corner is not
+            // Any cell of this colour lying left of or above the start means the start is not
             // the block's minimum, so the product test would not be meaningful.
-            if (list.Any(point => point.X < corner.X || point.Y < corner.Y)) return false;
+            if (all.Any(point => point.X < start.X || point.Y < start.Y)) return false;
 
-            // This one counts along increasing Y from the corner, and the next one counts along
-            // increasing X. Both counts include the corner itself, unlike CalcSize. With every cell
+            // This one counts along increasing Y from the start, and the next one counts along
+            // increasing X. Both counts include the start itself, unlike CalcSize. With every cell
             // inside the rectangle they span, the product equals the count only when it is full.
-            var sizeX = getOneColorSizeX(corner.X, corner.Y, cell.PuzzleCellColor);
-            var sizeY = getOneColorSizeY(corner.X, corner.Y, cell.PuzzleCellColor);
-            if (list.Any(point => point.X >= corner.X + sizeY || point.Y >= corner.Y + sizeX)) return false;
+            var sizeX = getOneColorSizeX(start.X, start.Y, cell.PuzzleCellColor);
+            var sizeY = getOneColorSizeY(start.X, start.Y, cell.PuzzleCellColor);
+            if (all.Any(point => point.X >= start.X + sizeY || point.Y >= start.Y + sizeX)) return false;
 
-            var ret = list.Count.Equals(sizeX * sizeY);
-            return ret;
+            return all.Count.Equals(sizeX * sizeY);
         }
 
         /// <summary>
@@ -428,12 +424,8 @@ namespace Assets.Scripts.Domain {
         /// cells past the start, so that a crossing column can sit strictly inside it.
         /// </summary>
         private static bool IsCross(RectPoint start) {
-            var right = RIGHT;
-            var up = UP;
-            var down = DOWN;
-
             var color = grid[start].PuzzleCellColor;
-            var horizontalSize = CalcSize(start, right, color);
+            var horizontalSize = CalcSize(start, RIGHT, color);
             if (horizontalSize < 2) { return false; }
 
             var minPointUp = start;
@@ -441,14 +433,14 @@ namespace Assets.Scripts.Domain {
             // This scan keeps the last cell on the arm that has the colour above it and the last
             // that has it below. Both must be the same column for the vertical bar to pass
             // straight through.
-            for (var point = start + right; grid.Contains(point) && grid[point].PuzzleCellColor == color;
-                 point += right) {
-                var pointShiftUp = point + up;
+            for (var point = start + RIGHT; grid.Contains(point) && grid[point].PuzzleCellColor == color;
+                 point += RIGHT) {
+                var pointShiftUp = point + UP;
                 if (grid.Contains(pointShiftUp) && grid[pointShiftUp].PuzzleCellColor == color) {
                     minPointUp = point;
                 }
 
-                var pointShiftDown = point + down;
+                var pointShiftDown = point + DOWN;
                 if (grid.Contains(pointShiftDown) && grid[pointShiftDown].PuzzleCellColor == color) {
                     minPointDown = point;
                 }
@@ -460,13 +452,13 @@ namespace Assets.Scripts.Domain {
             if (minPointDown == start) { return false; }
             if (minPointUp != minPointDown) { return false; }
             // A crossing at the arm's last cell makes a T, not a cross.
-            if (minPointUp == start + right * horizontalSize) { return false; }
+            if (minPointUp == start + RIGHT * horizontalSize) { return false; }
 
             // Both vertical counts leave out the crossing cell, which is already counted in
             // horizontalSize. That is why only one 1 is added for the start.
-            var verticalSize1 = CalcSize(minPointUp, up, color);
+            var verticalSize1 = CalcSize(minPointUp, UP, color);
             if (verticalSize1 == 0) { return false; }
-            var verticalSize2 = CalcSize(minPointDown, down, color);
+            var verticalSize2 = CalcSize(minPointDown, DOWN, color);
             if (verticalSize2 == 0) { return false; }
 
             var all = grid.Where(point => grid[point].PuzzleCellColor == color).ToList();

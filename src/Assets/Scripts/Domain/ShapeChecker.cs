@@ -412,42 +412,42 @@ namespace Assets.Scripts.Domain
         /// </summary>
         static RectPoint MinXFromMinY(List<RectPoint> list)
         {
-            var end = list.Where(point => point.Y == list.Min(p => p.Y)).MinBy(p => p.X); return end;
+            return list.Where(point => point.Y == list.Min(p => p.Y)).MinBy(p => p.X);
         }
 
         static RectPoint MinXFromMaxY(List<RectPoint> list)
         {
-            var end = list.Where(point => point.Y == list.Max(p => p.Y)).MinBy(p => p.X); return end;
+            return list.Where(point => point.Y == list.Max(p => p.Y)).MinBy(p => p.X);
         }
         
         static RectPoint MaxXFromMaxY(List<RectPoint> list) 
         {
-            var end = list.Where(point => point.Y == list.Max(p => p.Y)).MaxBy(p => p.X); return end;
+            return list.Where(point => point.Y == list.Max(p => p.Y)).MaxBy(p => p.X);
         }
 
         static RectPoint MaxXFromMinY(List<RectPoint> list)
         {
-            var end = list.Where(point => point.Y == list.Min(p => p.Y)).MaxBy(p => p.X); return end;
+            return list.Where(point => point.Y == list.Min(p => p.Y)).MaxBy(p => p.X);
         }
         
         static RectPoint MinYFromMaxX(List<RectPoint> list) 
         {
-            var end = list.Where(point => point.X == list.Max(p => p.X)).MinBy(p => p.Y); return end;
+            return list.Where(point => point.X == list.Max(p => p.X)).MinBy(p => p.Y);
         }
 
         static RectPoint MinYFromMinX(List<RectPoint> list)
         {
-            var end = list.Where(point => point.X == list.Min(p => p.X)).MinBy(p => p.Y); return end;
+            return list.Where(point => point.X == list.Min(p => p.X)).MinBy(p => p.Y);
         }
 
         static RectPoint MaxYFromMinX(List<RectPoint> list)
         {
-            var end = list.Where(point => point.X == list.Min(p => p.X)).MaxBy(p => p.Y); return end;
+            return list.Where(point => point.X == list.Min(p => p.X)).MaxBy(p => p.Y);
         }
 
         static RectPoint MaxYFromMaxX(List<RectPoint> list)
         {
-            var end = list.Where(point => point.X == list.Max(p => p.X)).MaxBy(p => p.Y); return end;
+            return list.Where(point => point.X == list.Max(p => p.X)).MaxBy(p => p.Y);
         }
 
         static RectPoint MinY(List<RectPoint> list) { return list.MinBy(x => x.Y); }
@@ -605,14 +605,12 @@ namespace Assets.Scripts.Domain
 
                 if (!removeLookup.Any(point => (point.Y != host.Y) && (point.X != host.X))) return false;
 
-                var cells = allCellsWithSameColor;
-
                 // The cell with the smallest X+Y is taken as the top-left corner; the next line
                 // rejects the region if any cell lies left of or above it, which happens for
                 // non-rectangular regions.
-                var corner = cells.MinBy(point => (point.X + point.Y));
+                var corner = allCellsWithSameColor.MinBy(point => (point.X + point.Y));
 
-                if (cells.Any(point => point.X < corner.X || point.Y < corner.Y)) return false;
+                if (allCellsWithSameColor.Any(point => point.X < corner.X || point.Y < corner.Y)) return false;
 
                 // Despite the names, getOneColorSizeX walks along Y and getOneColorSizeY along X.
                 // With every cell inside the rectangle they span, their product only equals the
@@ -620,9 +618,9 @@ namespace Assets.Scripts.Domain
                 int sizeX = getOneColorSizeX(corner.X, corner.Y, cell.PuzzleCellColor);
                 int sizeY = getOneColorSizeY(corner.X, corner.Y, cell.PuzzleCellColor);
 
-                if (cells.Any(point => point.X >= corner.X + sizeY || point.Y >= corner.Y + sizeX)) return false;
+                if (allCellsWithSameColor.Any(point => point.X >= corner.X + sizeY || point.Y >= corner.Y + sizeX)) return false;
 
-                return cells.Count.Equals(sizeX*sizeY);
+                return allCellsWithSameColor.Count.Equals(sizeX*sizeY);
             }
 
             return false;
@@ -737,13 +735,9 @@ namespace Assets.Scripts.Domain
         /// </summary>
         private static bool IsCross(RectPoint start)
         {
-            var shift1 = RIGHT;
-            var shift2 = UP;
-            var shift3 = DOWN;
-
             var color = grid[start].PuzzleCellColor;
 
-            var size1 = CalcSize(start, shift1, color);
+            var size1 = CalcSize(start, RIGHT, color);
 
             // At least two cells to the right of the start are required so the bar extends past
             // the junction on both sides.
@@ -752,35 +746,35 @@ namespace Assets.Scripts.Domain
             RectPoint left= start;
             RectPoint right = start;
 
-            var end = start + shift1;
+            var end = start + RIGHT;
             while (grid.Contains(end) && grid[end].PuzzleCellColor == color)
             {
-                var toTop = end + shift2;
+                var toTop = end + UP;
                 if (grid.Contains(toTop) && grid[toTop].PuzzleCellColor == color)
                 {
                     left = end;
                 }
 
-                var toBottom = end + shift3;
+                var toBottom = end + DOWN;
                 if (grid.Contains(toBottom) && grid[toBottom].PuzzleCellColor == color)
                 {
                     right = end;
                 }
 
-                end += shift1;
+                end += RIGHT;
             }
 
             if (left == start) return false;
             if (right == start) return false;
             if (left != right) return false;
             // A crossing at the bar's last cell makes a T, not a cross.
-            if (left == end - shift1) return false;
+            if (left == end - RIGHT) return false;
 
-            var size2 = CalcSize(left, shift2, color);
+            var size2 = CalcSize(left, UP, color);
 
             if (size2 == 0) return false;
 
-            var size3 = CalcSize(right, shift3, color);
+            var size3 = CalcSize(right, DOWN, color);
 
             if (size3 == 0) return false;
 
@@ -792,7 +786,7 @@ namespace Assets.Scripts.Domain
         }
 
         /// <summary>
-        /// Finds the last cell along shift1 that has a branch in shift2. It must be neither the
+        /// Finds the last cell along RIGHT that has a branch in UP. It must be neither the
         /// start nor the run's end, so the branch comes off the middle of the bar, forming a T-like
         /// shape.
         /// </summary>
