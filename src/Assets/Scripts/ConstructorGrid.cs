@@ -22,7 +22,7 @@ namespace Assets.Scripts
 		{
 			GridBuilder.DespawnPuzzleCells(transform);
 			// A fixed 4x4 grid is used, so only the first 16 shapes are offered.
-			gridSetup = GridBuilder.CreateRectGrid(gameObject, width: 4, height: 4, scale: 1f);
+			gridSetup = GridBuilder.CreateRectGrid(gameObject, width: 4, height: 4, scale: scale);
 			
 			var shapes = Singleton<Main>.Instance.Shapes.dictionary.Keys.ToList();
 			int i = 0;

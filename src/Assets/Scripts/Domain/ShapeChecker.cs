@@ -570,15 +570,14 @@ namespace Assets.Scripts.Domain
                 switch (cell.Side)
                 {
                     case SideEnumType.Right:
-                        // Explicit offsets here: (0,-1) equals UP and (-1,0) equals LEFT under the
-                        // mapping above, so Right walks up then left from the highest-Y cell.
-                        return IsCornerFromPivot(allCellsWithSameColor.MaxBy(point => point.Y), new RectPoint(0, -1), new RectPoint(-1, 0));
+                        // Right walks up then left from the highest-Y cell.
+                        return IsCornerFromPivot(allCellsWithSameColor.MaxBy(point => point.Y), UP, LEFT);
                     case SideEnumType.Down:
-                        return IsCornerFromPivot(allCellsWithSameColor.MinBy(point => point.X), new RectPoint(1, 0), new RectPoint(0, -1));
+                        return IsCornerFromPivot(allCellsWithSameColor.MinBy(point => point.X), RIGHT, UP);
                     case SideEnumType.Left:
-                        return IsCornerFromPivot(allCellsWithSameColor.MinBy(point => point.Y), new RectPoint(0, 1), new RectPoint(1, 0));
+                        return IsCornerFromPivot(allCellsWithSameColor.MinBy(point => point.Y), DOWN, RIGHT);
                     case SideEnumType.Up:
-                        return IsCornerFromPivot(allCellsWithSameColor.MaxBy(point => point.X), new RectPoint(-1, 0), new RectPoint(0, 1));
+                        return IsCornerFromPivot(allCellsWithSameColor.MaxBy(point => point.X), LEFT, DOWN);
                     default:
                         throw new ArgumentOutOfRangeException();
                 }
