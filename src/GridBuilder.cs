@@ -57,12 +57,12 @@ public class GridBuilder
 
         /* The map is calculated so that the grid is centered on the board. */
         IMap3D<RectPoint> map;
-        // 200 is the cell size in world units and matches PuzzleCell.Dimensions.
-        int v = 200;
+        // The cell size in world units matches PuzzleCell.Dimensions.
+        int cellSize = 200;
         if (reflectByX)
-            map = new RectMap(new Vector2(v * scale, v * scale)).ReflectAboutX().WithWindow(ScreenRect).AlignMiddleCenter(rectGrid).To3DXY();
+            map = new RectMap(new Vector2(cellSize * scale, cellSize * scale)).ReflectAboutX().WithWindow(ScreenRect).AlignMiddleCenter(rectGrid).To3DXY();
         else
-            map = new RectMap(new Vector2(v * scale, v * scale)).WithWindow(ScreenRect).AlignMiddleCenter(rectGrid).To3DXY();
+            map = new RectMap(new Vector2(cellSize * scale, cellSize * scale)).WithWindow(ScreenRect).AlignMiddleCenter(rectGrid).To3DXY();
 
         /** This step initializes the grid with assets.
         * Note: Shapes and sizes are set later.

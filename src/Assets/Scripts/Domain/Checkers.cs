@@ -324,7 +324,7 @@ namespace Assets.Scripts.Domain {
 
         /// <summary>
         /// The start must be the corner with the smallest X, and within that column the smallest Y.
-        /// The colour passes if it fills a sizeX-by-sizeY block anchored there with nothing left
+        /// The colour passes if it fills a width-by-height block anchored there with nothing left
         /// over. For example, a 3x2 block has 6 cells.
         /// </summary>
         private static bool IsFullRect(RectPoint start) {
@@ -347,11 +347,11 @@ namespace Assets.Scripts.Domain {
             // This one counts along increasing Y from the start, and the next one counts along
             // increasing X. Both counts include the start itself, unlike CalcSize. With every cell
             // inside the rectangle they span, the product equals the count only when it is full.
-            var sizeX = getOneColorSizeX(start.X, start.Y, cell.PuzzleCellColor);
-            var sizeY = getOneColorSizeY(start.X, start.Y, cell.PuzzleCellColor);
-            if (all.Any(point => point.X >= start.X + sizeY || point.Y >= start.Y + sizeX)) return false;
+            var height = getOneColorHeight(start.X, start.Y, cell.PuzzleCellColor);
+            var width = getOneColorWidth(start.X, start.Y, cell.PuzzleCellColor);
+            if (all.Any(point => point.X >= start.X + width || point.Y >= start.Y + height)) return false;
 
-            return all.Count.Equals(sizeX * sizeY);
+            return all.Count.Equals(height * width);
         }
 
         /// <summary>
@@ -691,7 +691,7 @@ namespace Assets.Scripts.Domain {
         /// This counts from (x, y) itself along increasing Y, while the cells keep the colour and
         /// stay on the grid.
         /// </summary>
-        private static int getOneColorSizeX(int x, int y, PuzzleCellColor color) {
+        private static int getOneColorHeight(int x, int y, PuzzleCellColor color) {
             var size = 0;
             for (var step = y; isNotOutOfBounds(x, step) && grid[new RectPoint(x, step)].PuzzleCellColor == color;
                  step++) {
@@ -703,9 +703,9 @@ namespace Assets.Scripts.Domain {
 
         /// <summary>
         /// This counts from (x, y) itself along increasing X, with the same stopping rule as
-        /// getOneColorSizeX.
+        /// getOneColorHeight.
         /// </summary>
-        public static int getOneColorSizeY(int x, int y, PuzzleCellColor color) {
+        public static int getOneColorWidth(int x, int y, PuzzleCellColor color) {
             var size = 0;
             for (var step = x; isNotOutOfBounds(step, y) && grid[new RectPoint(step, y)].PuzzleCellColor == color;
                  step++) {

@@ -611,15 +611,14 @@ namespace Assets.Scripts.Domain
 
                 if (allCellsWithSameColor.Any(point => point.X < corner.X || point.Y < corner.Y)) return false;
 
-                // Despite the names, getOneColorSizeX walks along Y and getOneColorSizeY along X.
-                // With every cell inside the rectangle they span, their product only equals the
-                // cell count when the region fills it, e.g. a 3x2 block gives 3*2=6 cells.
-                int sizeX = getOneColorSizeX(corner.X, corner.Y, cell.PuzzleCellColor);
-                int sizeY = getOneColorSizeY(corner.X, corner.Y, cell.PuzzleCellColor);
+                // With every cell inside the rectangle that the two runs span, their product only
+                // equals the cell count when the region fills it, e.g. a 3x2 block gives 3*2=6 cells.
+                int height = getOneColorHeight(corner.X, corner.Y, cell.PuzzleCellColor);
+                int width = getOneColorWidth(corner.X, corner.Y, cell.PuzzleCellColor);
 
-                if (allCellsWithSameColor.Any(point => point.X >= corner.X + sizeY || point.Y >= corner.Y + sizeX)) return false;
+                if (allCellsWithSameColor.Any(point => point.X >= corner.X + width || point.Y >= corner.Y + height)) return false;
 
-                return allCellsWithSameColor.Count.Equals(sizeX*sizeY);
+                return allCellsWithSameColor.Count.Equals(height*width);
             }
 
             return false;
@@ -729,8 +728,8 @@ namespace Assets.Scripts.Domain
 
         /// <summary>
         /// Walks right from the leftmost cell and records the last cell with a same-colour
-        /// neighbour above (left) and below (right). Both must be the same column, giving a plus
-        /// with one vertical stem through the horizontal bar.
+        /// neighbour above (minPointUp) and below (minPointDown). Both must be the same column,
+        /// giving a plus with one vertical stem through the horizontal bar.
         /// </summary>
         private static bool IsCross(RectPoint start)
         {
@@ -742,38 +741,38 @@ namespace Assets.Scripts.Domain
             // the junction on both sides.
             if (size1 < 2) return false;
 
-            RectPoint left= start;
-            RectPoint right = start;
+            RectPoint minPointUp = start;
+            RectPoint minPointDown = start;
 
             var end = start + RIGHT;
             while (grid.Contains(end) && grid[end].PuzzleCellColor == color)
             {
-                var toTop = end + UP;
-                if (grid.Contains(toTop) && grid[toTop].PuzzleCellColor == color)
+                var pointShiftUp = end + UP;
+                if (grid.Contains(pointShiftUp) && grid[pointShiftUp].PuzzleCellColor == color)
                 {
-                    left = end;
+                    minPointUp = end;
                 }
 
-                var toBottom = end + DOWN;
-                if (grid.Contains(toBottom) && grid[toBottom].PuzzleCellColor == color)
+                var pointShiftDown = end + DOWN;
+                if (grid.Contains(pointShiftDown) && grid[pointShiftDown].PuzzleCellColor == color)
                 {
-                    right = end;
+                    minPointDown = end;
                 }
 
                 end += RIGHT;
             }
 
-            if (left == start) return false;
-            if (right == start) return false;
-            if (left != right) return false;
+            if (minPointUp == start) return false;
+            if (minPointDown == start) return false;
+            if (minPointUp != minPointDown) return false;
             // A crossing at the bar's last cell makes a T, not a cross.
-            if (left == end - RIGHT) return false;
+            if (minPointUp == end - RIGHT) return false;
 
-            var size2 = CalcSize(left, UP, color);
+            var size2 = CalcSize(minPointUp, UP, color);
 
             if (size2 == 0) return false;
 
-            var size3 = CalcSize(right, DOWN, color);
+            var size3 = CalcSize(minPointDown, DOWN, color);
 
             if (size3 == 0) return false;
 
@@ -797,26 +796,26 @@ namespace Assets.Scripts.Domain
 
             if (size1 < 2) return false;
 
-            var right = start;
+            var minPoint = start;
 
             var end = start + shift1;
             while (grid.Contains(end) && grid[end].PuzzleCellColor == color)
             {
-                var to2 = end + shift2;
+                var pointShift = end + shift2;
 
-                if (grid.Contains(to2) && grid[to2].PuzzleCellColor == color)
+                if (grid.Contains(pointShift) && grid[pointShift].PuzzleCellColor == color)
                 {
-                    right = end;
+                    minPoint = end;
                 }
 
                 end += shift1;
             }
 
-            if (right == start) return false;
+            if (minPoint == start) return false;
 
-            if (right == start + shift1 * size1) return false;
+            if (minPoint == start + shift1 * size1) return false;
 
-            var size2 = CalcSize(right, shift2, color);
+            var size2 = CalcSize(minPoint, shift2, color);
 
             if (size2 == 0) return false;
 
@@ -844,26 +843,26 @@ namespace Assets.Scripts.Domain
             var size2 = CalcSize(end, shift2, color);
             if (size2 == 0) return false;
 
-            var right = end;
+            var minPoint = end;
 
             var endSpace = end + shift2;
             while (grid.Contains(endSpace) && grid[endSpace].PuzzleCellColor == color)
             {
-                var to2 = endSpace + shift3;
+                var pointShift = endSpace + shift3;
 
-                if (grid.Contains(to2) && grid[to2].PuzzleCellColor == color)
+                if (grid.Contains(pointShift) && grid[pointShift].PuzzleCellColor == color)
                 {
-                    right = endSpace;
+                    minPoint = endSpace;
                 }
 
                 endSpace += shift2;
             }
 
-            if (right == end) return false;
+            if (minPoint == end) return false;
 
-            if (right == end + shift2 * size2) return false;
+            if (minPoint == end + shift2 * size2) return false;
 
-            var size3 = CalcSize(right, shift3, color);
+            var size3 = CalcSize(minPoint, shift3, color);
 
             if (size3 == 0) return false;
 
@@ -886,30 +885,30 @@ namespace Assets.Scripts.Domain
 
             if (size1 < 2) return false;
 
-            var left = start;
+            var minPoint = start;
 
             var startSpace = start + shift1;
             while (grid.Contains(startSpace) && grid[startSpace].PuzzleCellColor == color)
             {
-                var to2 = startSpace + shift2;
+                var pointShift = startSpace + shift2;
 
-                if (grid.Contains(to2) && grid[to2].PuzzleCellColor == color)
+                if (grid.Contains(pointShift) && grid[pointShift].PuzzleCellColor == color)
                 {
-                    left = startSpace;
+                    minPoint = startSpace;
                 }
 
                 startSpace += shift1;
             }
 
-            if (left == start) return false;
+            if (minPoint == start) return false;
 
-            if (left == start + shift1 * size1) return false;
+            if (minPoint == start + shift1 * size1) return false;
 
-            var size2 = CalcSize(left, shift2, color);
+            var size2 = CalcSize(minPoint, shift2, color);
 
             if (size2 < 2) return false;
 
-            var end = left + shift2 * size2;
+            var end = minPoint + shift2 * size2;
 
             var size3 = CalcSize(end, shift3, color);
             if (size3 == 0) return false;
@@ -937,29 +936,29 @@ namespace Assets.Scripts.Domain
 
             if (size1 < 2) return false;
 
-            var left = start;
+            var minPoint = start;
 
             var startSpace = start + shift1;
             while (grid.Contains(startSpace) && grid[startSpace].PuzzleCellColor == color)
             {
-                var to2 = startSpace + shift2;
+                var pointShift = startSpace + shift2;
 
-                if (grid.Contains(to2) && grid[to2].PuzzleCellColor == color)
+                if (grid.Contains(pointShift) && grid[pointShift].PuzzleCellColor == color)
                 {
-                    left = startSpace;
+                    minPoint = startSpace;
                 }
 
                 startSpace += shift1;
             }
 
-            if (left == start) return false;
+            if (minPoint == start) return false;
 
-            if (left == start + shift1 * size1) return false;
+            if (minPoint == start + shift1 * size1) return false;
 
-            var size2 = CalcSize(left, shift2, color);
+            var size2 = CalcSize(minPoint, shift2, color);
             if (size2 < 2) return false;
 
-            var end = left + shift2*size2;
+            var end = minPoint + shift2*size2;
             var size3 = CalcSize(end, shift3, color);
 
             if (size3 == 0) return false;
@@ -996,7 +995,7 @@ namespace Assets.Scripts.Domain
         /// Counts down the column from (x,y) including that cell; returns 0 if (x,y) is outside the
         /// grid or a different colour.
         /// </summary>
-        public int getOneColorSizeX(int x, int y, PuzzleCellColor color)
+        public int getOneColorHeight(int x, int y, PuzzleCellColor color)
         {                       
             int size = 0;
             for (int i = y; isNotOutOfBounds(x, i) && grid[new RectPoint(x, i)].PuzzleCellColor == color; i++)
@@ -1007,7 +1006,7 @@ namespace Assets.Scripts.Domain
             return size;
         }
 
-        public int getOneColorSizeY(int x, int y, PuzzleCellColor color)
+        public int getOneColorWidth(int x, int y, PuzzleCellColor color)
         {            
             int size = 0;
             for (int i = x; isNotOutOfBounds(i, y) && grid[new RectPoint(i, y)].PuzzleCellColor == color; i++)

@@ -52,7 +52,7 @@ namespace Assets.Scripts.Generator
 					if ( solution[row, col] != 0 ) continue;
 					
 					int freeCellsCount = calcFreeRightCells(row, col);
-					int x = 999;
+					int area = 999;
 					// For example, on a 6x5 grid the area must be at most 7.2, so at most 7.
 					double maxDeviation = Math.Max(rows, cols) * 1.2;
 					
@@ -60,7 +60,7 @@ namespace Assets.Scripts.Generator
 					int height = 0;
 					// Rerolls until the area fits the cap. Width is limited to free cells to the
 					// right, and height to the rows remaining.
-					while( x > maxDeviation )
+					while( area > maxDeviation )
 					{
 						// Determine width
 						if( freeCellsCount == 1  ) width = 1;
@@ -71,16 +71,16 @@ namespace Assets.Scripts.Generator
 						else height = UnityEngine.Random.Range(0, rows - row) + 1;
 						
 						// Area
-						x = width * height;
+						area = width * height;
 					}
 					
-					sizes.Add(x);
+					sizes.Add(area);
 					
 					// The area clue is placed on a random cell inside the rectangle.
 					int endRow = row + UnityEngine.Random.Range(0, height);
 					int endCol = col + UnityEngine.Random.Range(0, width);
 					
-					puzzle[endRow, endCol] = x;
+					puzzle[endRow, endCol] = area;
 					
 					// Rectangles can overlap, and cells filled later overwrite earlier labels.
 					for( int i = row; i < row + height; i++ )

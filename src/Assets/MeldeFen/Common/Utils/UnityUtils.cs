@@ -18,9 +18,9 @@ namespace Assets.MeldeFen.Common.Utils
         }
         public static GameObject loadObject(string path)
         {
-            var treeOriginal = Resources.Load(path) as GameObject;
+            var original = Resources.Load(path) as GameObject;
             // Instantiate throws if nothing is found at path, since the load returns null.
-            var go = GameObject.Instantiate(treeOriginal) as GameObject;
+            var go = GameObject.Instantiate(original) as GameObject;
             // Drops the folder part of the path, e.g. "UI/Popups/Shop" names the object "Shop".
             go.name = path.Split('/').Last();
             return go;
