@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>EasyBinding item lists (job 20) and its rules.</summary>
+    /// <summary>EasyBinding item lists and its rules.</summary>
     public class BindingTests
     {
         static class Lists { public static object Ui, Tk, Title; public static bool Flag; }

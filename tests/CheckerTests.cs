@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The rules under the editor jobs: shape checks, the generator, FileUtils.</summary>
+    /// <summary>The rules under the editor: shape checks, the generator, FileUtils.</summary>
     public class CheckerTests
     {
         /// <summary>"Side x,y ...": cells (y up) painted Red on a white 6x6 grid, the first the clue.</summary>

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Editor jobs 13-18 and the scene scripts (19).</summary>
+    /// <summary>The level editor and the scene scripts.</summary>
     public class EditorTests
     {
         static readonly string[] Level1 = { "2: Red    Red    Green2", "1: Red4   Red    Green", "0: Gray   Gray3  Gray" };

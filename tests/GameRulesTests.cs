@@ -7,7 +7,7 @@ using static Tests.GameTests;
 
 namespace Tests
 {
-    // The rules the game's jobs rest on: the win check, the painting gestures, the save.
+    // The rules the game rests on: the win check, the painting gestures, the save.
     public class GameRulesTests
     {
         [Theory]

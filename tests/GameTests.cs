@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    // One test a job of the game scene (DESIGN.md numbering), played through the host's commands.
+    // The game scene, a test for each thing it does, played through the host's commands.
     public class GameTests
     {
         internal const string Level1 = "White White Green2|Red4 White White|White Gray3 White";
