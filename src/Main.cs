@@ -265,7 +265,7 @@ public class Main : Singleton<Main>
 
 
         // In game, grid input runs only while the board view is open.
-        if ((!IsEditorMode && !Views.boardViewHandler.IsVisible)) return;
+        if (!IsEditorMode && !Views.boardViewHandler.IsVisible) return;
 
         if (IsEditorMode)
         {

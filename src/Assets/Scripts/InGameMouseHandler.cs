@@ -97,7 +97,7 @@ namespace Assets.Scripts
                 return;
             }
             // go is set only by a painting press, so moves with no active press do nothing.
-            if ((go == null)) return;
+            if (go == null) return;
             var worldPosition = GridBuilderUtils.ScreenToWorld(root, Input.mousePosition);
             var currentColumn = getColumn(worldPosition);
             var currentRow = getRow(worldPosition);

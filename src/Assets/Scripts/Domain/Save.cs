@@ -50,7 +50,7 @@ namespace Assets.Scripts.Domain
             {
                 return
                     CompletedOfCurrentPack.IsEmpty() ? 0 :
-                        CompletedOfCurrentPack.Max((pair => GetNumber(pair)));
+                        CompletedOfCurrentPack.Max(pair => GetNumber(pair));
             }
         }
 
@@ -72,7 +72,7 @@ namespace Assets.Scripts.Domain
         {
             // Keys are read as pack-number, e.g. "3-15" gives 15; a key without a dash or with a
             // non-numeric part throws.
-            return int.Parse((pair.Key.Split('-')[1]));
+            return int.Parse(pair.Key.Split('-')[1]);
         }
 
         public int CompletedPercent

@@ -22,7 +22,7 @@ namespace Assets.TK2DEasyBinding.Bindings
 
         public override GameObject Prefab
         {
-            get { return PrefabItem.gameObject; }
+            get { return PrefabItem; }
         }
 
         protected override void IncScrollableAreaLength()

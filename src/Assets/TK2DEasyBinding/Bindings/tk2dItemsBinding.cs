@@ -246,7 +246,7 @@ namespace Assets.TK2DEasyBinding.Bindings
             {
                 return null;
             }
-            return itemBindings[index].GameObject.gameObject;
+            return itemBindings[index].GameObject;
         }
 
         public int IndexOfItem(object item)

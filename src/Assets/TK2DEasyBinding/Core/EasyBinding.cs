@@ -203,7 +203,7 @@ namespace Assets.TK2DEasyBinding.Core
         public GameObject GetItemObjectByIndex<T>(Expression<Func<T>> propertyExpression, int index)
         {
             var binding = (tk2dItemsBinding)bindings.Get(propertyExpression);
-            return binding.ItemBindings[index].GameObject.gameObject;
+            return binding.ItemBindings[index].GameObject;
         }
 
         public object GetItemByIndex<T>(Expression<Func<T>> propertyExpression, int index)
